@@ -16,7 +16,7 @@ namespace JetOut
         public static System.IO.FileStream LoadGameContentFile(string relativeFilename)
         {
             string path = Path.Combine(StorageContainer.TitleLocation,
-                                        relativeFilename);
+                                        relativeFilename.Replace('\\', Path.DirectorySeparatorChar));
             if (!File.Exists(path))
                 return null;
 
@@ -26,7 +26,7 @@ namespace JetOut
         public static System.IO.FileStream CreateGameContentFile(string relativeFilename)
         {
             string path = Path.Combine(StorageContainer.TitleLocation,
-                                        relativeFilename);
+                                        relativeFilename.Replace('\\', Path.DirectorySeparatorChar));
 
             // FileMode.Create truncates an existing file or makes a new one.
             return File.Open(path, FileMode.Create, FileAccess.Write);

@@ -9,11 +9,19 @@ namespace JetOut
         private ScreenManager screenManager = new ScreenManager();
 
         /// <summary>
+        /// With the argument "particles" the particle test screen runs instead of the screens.
+        /// </summary>
+        private bool particleTest;
+        private IGameScreen particleTestScreen;
+
+        /// <summary>
         /// Materials must be registered before the models that look them up by name, and models
         /// before any screen creates objects that use them.
         /// </summary>
-        public MyGame() : base()
+        public MyGame(string[] args) : base()
         {
+            particleTest = args.Length > 0 && args[0] == "particles";
+
             float specpower = 0.25f;
             float specstrenght = 0.5f;
 
@@ -166,6 +174,10 @@ namespace JetOut
             MyModel taulu = new MyModel( "taulu", "taulu_collision", Matrix.CreateScale( 10f ) );
             taulu.Materials["taulu"] = MaterialManager.GetMaterial( "Taulu" );
             ModelManager.AddModel( taulu );
+
+            // particle systems that the players emit into
+            ParticleSystemManager.AddParticleSystem( new ParticleSystem( new ParticleSystemSettings() ), "GroundParticles" );
+            ParticleSystemManager.AddParticleSystem( new ParticleSystem( new ParticleSystemSettings() ), "WaterParticles" );
             
             // The background screen is added first so it sits under the main menu on the stack.
             screenManager.AddScreen( new BackgroundScreen() );
@@ -175,6 +187,12 @@ namespace JetOut
         protected override void Initialize()
         {
             base.Initialize();
+
+            // The test screen loads its particle system when built, so it waits for the device.
+            if( particleTest )
+            {
+                particleTestScreen = new ParticleTestScreen();
+            }
         }
 
         protected override void LoadGraphicsContent( bool loadAllContent )
@@ -224,7 +242,14 @@ namespace JetOut
             MouseHelper.UpdateState();
             GamePadHelper.UpdateState();
             
-            screenManager.Update( gameTime );
+            if( particleTestScreen != null )
+            {
+                particleTestScreen.Update( gameTime );
+            }
+            else
+            {
+                screenManager.Update( gameTime );
+            }
         }
 
         /// <summary>
@@ -233,7 +258,14 @@ namespace JetOut
         protected override void RenderFrame( GameTime gameTime )
         {
             base.RenderFrame( gameTime );
-            screenManager.Render( gameTime );
+            if( particleTestScreen != null )
+            {
+                particleTestScreen.RenderFrame( gameTime );
+            }
+            else
+            {
+                screenManager.Render( gameTime );
+            }
         }
     }
 }

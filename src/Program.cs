@@ -11,7 +11,7 @@ namespace JetOut
         static void Main(string[] args)
         {
             // Disposing the game on exit releases its graphics and audio resources.
-            using (MyGame game = new MyGame())
+            using (MyGame game = new MyGame(args))
             {
                 game.Run();
             }

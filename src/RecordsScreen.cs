@@ -89,14 +89,16 @@ namespace JetOut
         }
 
         /// <summary>
-        /// Only headers and separators are drawn. The return value is the y below them, where the
-        /// menu starts.
+        /// Draws the headers, then the record's times between the separators. The return value is
+        /// the y below them, where the menu starts.
         /// </summary>
         public float DrawTotalTimes(float cx, float cy, TrackRecords rec)
         {
             cy += DrawTextCentered(cx, cy, "Top total times");
             cy += DrawTextCentered(cx, cy, rec.TrackName);
             cy += DrawTextCentered(cx, cy, "-------------------");
+            for (int i = 0; i < rec.TotalTimes.Count; i++)
+                cy += DrawTimeCentered(cx, cy, (i + 1) + ". ", rec.TotalTimes[i]);
             cy += DrawTextCentered(cx, cy, "-------------------");
             return cy;
         }
@@ -106,6 +108,8 @@ namespace JetOut
             cy += DrawTextCentered(cx, cy, "Top lap times");
             cy += DrawTextCentered(cx, cy, rec.TrackName);
             cy += DrawTextCentered(cx, cy, "-------------------");
+            for (int i = 0; i < rec.LapTimes.Count; i++)
+                cy += DrawTimeCentered(cx, cy, (i + 1) + ". ", rec.LapTimes[i]);
             cy += DrawTextCentered(cx, cy, "-------------------");
             return cy;
         }

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using JetOut.Particles;
 
 namespace JetOut
 {
@@ -197,9 +196,10 @@ namespace JetOut
         private void UpdatePhysics(GameTime gameTime)
         {
                  // Each object steps with this frame's actual elapsed seconds, so the step size
-                 // varies between frames.
-                 for (int i = 0; i < worldObjects.Count; ++i)
-                    worldObjects[i].Update(gameTime,(float)gameTime.ElapsedGameTime.TotalSeconds);
+                 // varies between frames. Loops over a copy, since setting an object's WorldMatrix
+                 // moves it to the end of the list.
+                 foreach (WorldObject worldObject in new List<WorldObject>(worldObjects))
+                    worldObject.Update(gameTime,(float)gameTime.ElapsedGameTime.TotalSeconds);
         }
 
    
