@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace JetOut.Tests
+{
+    /// <summary>
+    /// A copy of the built game in a folder of its own, run as a user runs it: the program with
+    /// an input script on standard input, its output and the files it writes read back.
+    /// </summary>
+    public class GameRun
+    {
+        /// <summary>
+        /// From the end of the countdown on the sample track Lake: both laps, each out over the
+        /// finish line and the checkpoint, brake, turn, and back over the finish line.
+        /// </summary>
+        public const string LakeLaps =
+            "Up *240\nDown *60\nLeft *118\nUp *300\n" +
+            "Down *60\nLeft *118\nUp *300\n" +
+            "Down *60\nLeft *118\nUp *300\n";
+
+        /// <summary>
+        /// From the main menu to the countdown of a race on the first track, for one player.
+        /// </summary>
+        public const string OnePlayerRace = "\nEnter\n\nEnter\n\n";
+
+        public string Folder;
+
+        public GameRun()
+        {
+            Folder = Path.Combine(Path.GetTempPath(), "jetout-" + Guid.NewGuid().ToString("N"));
+            string built = AppContext.BaseDirectory;
+            Directory.CreateDirectory(Folder);
+            foreach (string name in new string[] { "JetOut.dll", "JetOut.runtimeconfig.json", "JetOut.deps.json", "Microsoft.Xna.Framework.dll" })
+            {
+                File.Copy(Path.Combine(built, name), Path.Combine(Folder, name));
+            }
+            foreach (string file in Directory.GetFiles(Path.Combine(built, "Content"), "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(Folder, Path.GetRelativePath(built, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+        }
+
+        public string ContentFile(string name)
+        {
+            return Path.Combine(Folder, "Content", name);
+        }
+
+        /// <summary>
+        /// Runs the game on the script and returns what it printed. With closeInput false the
+        /// input stays open, so the game must end by itself.
+        /// </summary>
+        public string Run(string script, string arguments = "", bool closeInput = true)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("dotnet", "JetOut.dll " + arguments);
+            info.WorkingDirectory = Folder;
+            info.RedirectStandardInput = true;
+            info.RedirectStandardOutput = true;
+            info.RedirectStandardError = true;
+            using (Process process = Process.Start(info))
+            {
+                process.StandardInput.Write(script);
+                process.StandardInput.Flush();
+                if (closeInput)
+                {
+                    process.StandardInput.Close();
+                }
+                System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
+                System.Threading.Tasks.Task<string> errors = process.StandardError.ReadToEndAsync();
+                bool exited = process.WaitForExit(120000);
+                if (!exited)
+                {
+                    process.Kill();
+                }
+                Assert.True(exited, "the game did not end by itself");
+                Assert.True(process.ExitCode == 0, errors.Result);
+                return output.Result;
+            }
+        }
+
+        public static List<string> Lines(string output)
+        {
+            return new List<string>(output.Replace("\r", "").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        /// <summary>
+        /// The counts of the "drawn:" lines: index 0 for points, 1 for lines, 2 for triangles.
+        /// </summary>
+        public static List<int> Drawn(string output, int index)
+        {
+            List<int> counts = new List<int>();
+            foreach (string line in Lines(output))
+            {
+                if (line.StartsWith("drawn: "))
+                {
+                    counts.Add(int.Parse(line.Substring(7).Split(", ")[index].Split(' ')[0]));
+                }
+            }
+            return counts;
+        }
+
+        /// <summary>
+        /// The numbers in the lines that start with the prefix, e.g. the speeds of "Speed 120 km/h".
+        /// </summary>
+        public static List<int> Numbers(string output, string prefix)
+        {
+            List<int> numbers = new List<int>();
+            foreach (string line in Lines(output))
+            {
+                if (line.StartsWith(prefix))
+                {
+                    numbers.Add(int.Parse(line.Substring(prefix.Length).Split(' ')[0]));
+                }
+            }
+            return numbers;
+        }
+    }
+}
