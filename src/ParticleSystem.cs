@@ -133,6 +133,8 @@ namespace JetOut
             // With MaxParticles 100, at most 99 particles live at once because one slot stays
             // empty.
             particles = new ParticleVertex[Settings.MaxParticles];
+            // A new array starts empty, so a reload never indexes past a smaller one.
+            firstNewParticle = firstActiveParticle = firstFreeParticle = firstRetiredParticle = 0;
 
             effect = BaseGame.Content.Load<Effect>(@"Content\Shaders\particles");
 
