@@ -39,6 +39,11 @@ namespace JetOut.Tests
             }
             foreach (string file in Directory.GetFiles(Path.Combine(built, "Content"), "*", SearchOption.AllDirectories))
             {
+                // The records that the tests' own HighScores write beside them are not the game's.
+                if (Path.GetFileName(file) == "records.xml")
+                {
+                    continue;
+                }
                 string target = Path.Combine(Folder, Path.GetRelativePath(built, file));
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target);
@@ -88,6 +93,28 @@ namespace JetOut.Tests
         }
 
         /// <summary>
+        /// The texts that each show printed, in order, without its "drawn:" line.
+        /// </summary>
+        public static List<List<string>> Shows(string output)
+        {
+            List<List<string>> shows = new List<List<string>>();
+            List<string> texts = new List<string>();
+            foreach (string line in Lines(output))
+            {
+                if (line.StartsWith("drawn: "))
+                {
+                    shows.Add(texts);
+                    texts = new List<string>();
+                }
+                else
+                {
+                    texts.Add(line);
+                }
+            }
+            return shows;
+        }
+
+        /// <summary>
         /// The counts of the "drawn:" lines: index 0 for points, 1 for lines, 2 for triangles.
         /// </summary>
         public static List<int> Drawn(string output, int index)
@@ -106,10 +133,10 @@ namespace JetOut.Tests
         /// <summary>
         /// The numbers in the lines that start with the prefix, e.g. the speeds of "Speed 120 km/h".
         /// </summary>
-        public static List<int> Numbers(string output, string prefix)
+        public static List<int> Numbers(List<string> texts, string prefix)
         {
             List<int> numbers = new List<int>();
-            foreach (string line in Lines(output))
+            foreach (string line in texts)
             {
                 if (line.StartsWith(prefix))
                 {

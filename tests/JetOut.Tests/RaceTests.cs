@@ -16,10 +16,10 @@ namespace JetOut.Tests
                                      GameRun.LakeLaps.Replace("Up *240\n", "Up *60\nshow\nUp *180\n") +
                                      "show\nEnter\n\nshow\n");
 
-            string[] shows = output.Split("drawn:");
-            Assert.Contains("3\n", shows[0]);
-            List<int> speeds = GameRun.Numbers(shows[0] + shows[1], "Speed ");
-            Assert.True(speeds[1] > speeds[0] + 100);
+            List<List<string>> shows = GameRun.Shows(output);
+            Assert.Contains("3", shows[0]);
+            List<int> speeds = GameRun.Numbers(shows[0], "Speed ");
+            Assert.True(GameRun.Numbers(shows[1], "Speed ")[0] > speeds[0] + 100);
             Assert.Contains("Race finished", shows[2]);
             Assert.Contains("Lap 2/2", shows[2]);
             Assert.Contains("One player", shows[3]);
@@ -48,16 +48,16 @@ namespace JetOut.Tests
 
             string output = game.Run(GameRun.OnePlayerRace + "*180\nUp *60\nshow\nUp *180\nshow\n" + GameRun.LakeLaps.Replace("Up *240\n", "") + "show\n");
 
-            string[] shows = output.Split("drawn:");
+            List<List<string>> shows = GameRun.Shows(output);
             // Past the checkpoint: no split and no lap yet.
-            Assert.Contains("Lap time 0.00.0\n", shows[0]);
-            Assert.DoesNotContain("Split", shows[0]);
+            Assert.Contains("Lap time 0.00.0", shows[0]);
+            Assert.DoesNotContain(shows[0], text => text.StartsWith("Split"));
             // Past the finish line: the lap runs, still with no split.
-            Assert.DoesNotContain("Lap time 0.00.0\n", shows[1]);
-            Assert.DoesNotContain("Split", shows[1]);
+            Assert.DoesNotContain("Lap time 0.00.0", shows[1]);
+            Assert.DoesNotContain(shows[1], text => text.StartsWith("Split"));
             // Back over the checkpoint, now in its turn, and the finish line: a split and a lap.
-            Assert.Contains("Split", shows[2]);
-            Assert.Contains("Best lap", shows[2]);
+            Assert.Contains(shows[2], text => text.StartsWith("Split"));
+            Assert.Contains(shows[2], text => text.StartsWith("Best lap"));
         }
 
         [Fact]
@@ -65,7 +65,7 @@ namespace JetOut.Tests
         {
             string output = new GameRun().Run("\nDown\n\nEnter\n\nEnter\n\n*180\nUp *60\nshow\nUp W *60\nshow\n");
 
-            string[] shows = output.Split("drawn:");
+            List<List<string>> shows = GameRun.Shows(output);
             // Top view first: only the first ship moves on the arrow keys.
             List<int> first = GameRun.Numbers(shows[0], "Speed ");
             Assert.Equal(2, first.Count);
