@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using Xunit;
 
 namespace JetOut.Tests
@@ -61,6 +62,15 @@ namespace JetOut.Tests
         /// </summary>
         public string Run(string script, string arguments = "", bool closeInput = true)
         {
+            return Run(script, null, "", arguments, closeInput);
+        }
+
+        /// <summary>
+        /// Runs the first script and waits for all its shows; then, while the game still runs,
+        /// lets the test change its files, and goes on with the second script.
+        /// </summary>
+        public string Run(string first, Action between, string second, string arguments = "", bool closeInput = true)
+        {
             ProcessStartInfo info = new ProcessStartInfo("dotnet", "JetOut.dll " + arguments);
             info.WorkingDirectory = Folder;
             info.RedirectStandardInput = true;
@@ -68,14 +78,31 @@ namespace JetOut.Tests
             info.RedirectStandardError = true;
             using (Process process = Process.Start(info))
             {
-                process.StandardInput.Write(script);
+                System.Threading.Tasks.Task<string> errors = process.StandardError.ReadToEndAsync();
+                StringBuilder output = new StringBuilder();
+                process.StandardInput.Write(first);
                 process.StandardInput.Flush();
+                if (between != null)
+                {
+                    int shows = Lines(first).FindAll(line => line == "show").Count;
+                    string line;
+                    while (shows > 0 && (line = process.StandardOutput.ReadLine()) != null)
+                    {
+                        output.AppendLine(line);
+                        if (line.StartsWith("drawn: "))
+                        {
+                            shows--;
+                        }
+                    }
+                    between();
+                    process.StandardInput.Write(second);
+                    process.StandardInput.Flush();
+                }
                 if (closeInput)
                 {
                     process.StandardInput.Close();
                 }
-                System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
-                System.Threading.Tasks.Task<string> errors = process.StandardError.ReadToEndAsync();
+                System.Threading.Tasks.Task<string> rest = process.StandardOutput.ReadToEndAsync();
                 bool exited = process.WaitForExit(120000);
                 if (!exited)
                 {
@@ -83,7 +110,7 @@ namespace JetOut.Tests
                 }
                 Assert.True(exited, "the game did not end by itself");
                 Assert.True(process.ExitCode == 0, errors.Result);
-                return output.Result;
+                return output + rest.Result;
             }
         }
 
