@@ -85,16 +85,6 @@ namespace Microsoft.Xna.Framework.Graphics
             get { return name; }
         }
 
-        public void SetValue(bool value)
-        {
-            Value = value;
-        }
-
-        public void SetValue(int value)
-        {
-            Value = value;
-        }
-
         public void SetValue(float value)
         {
             Value = value;
@@ -125,11 +115,6 @@ namespace Microsoft.Xna.Framework.Graphics
             Value = value;
         }
 
-        public void SetValue(Vector4[] value)
-        {
-            Value = value;
-        }
-
         public void SetValue(Matrix value)
         {
             Value = value;
@@ -140,10 +125,6 @@ namespace Microsoft.Xna.Framework.Graphics
             Value = value;
         }
 
-        public void SetValue(string value)
-        {
-            Value = value;
-        }
     }
 
     /// <summary>

@@ -32,13 +32,6 @@ namespace Microsoft.Xna.Framework
         }
 
         [XmlIgnore]
-        public Vector3 Right
-        {
-            get { return new Vector3(M11, M12, M13); }
-            set { M11 = value.X; M12 = value.Y; M13 = value.Z; }
-        }
-
-        [XmlIgnore]
         public Vector3 Left
         {
             get { return new Vector3(-M11, -M12, -M13); }
@@ -50,20 +43,6 @@ namespace Microsoft.Xna.Framework
         {
             get { return new Vector3(M21, M22, M23); }
             set { M21 = value.X; M22 = value.Y; M23 = value.Z; }
-        }
-
-        [XmlIgnore]
-        public Vector3 Down
-        {
-            get { return new Vector3(-M21, -M22, -M23); }
-            set { M21 = -value.X; M22 = -value.Y; M23 = -value.Z; }
-        }
-
-        [XmlIgnore]
-        public Vector3 Backward
-        {
-            get { return new Vector3(M31, M32, M33); }
-            set { M31 = value.X; M32 = value.Y; M33 = value.Z; }
         }
 
         [XmlIgnore]
