@@ -361,9 +361,6 @@ namespace JetOut
                 }
 
                 effect.End();
-                // Counts only draws that actually happened, and retired ages are measured in
-                // these.
-                drawCounter++;
 
                 // Resets blending, point sprites and depth writes that SetRenderStates changed for
                 // the particles.
@@ -371,6 +368,10 @@ namespace JetOut
                 BaseGame.Device.RenderState.PointSpriteEnable = false;
                 BaseGame.Device.RenderState.DepthBufferWriteEnable = true;
             }
+
+            // Counts every Render, drawn or not, so retired slots are freed even when nothing is
+            // active; retired ages are measured in these.
+            drawCounter++;
         }
 
         private void GetParameters()

@@ -77,6 +77,7 @@ namespace JetOut
                 position.Y = 2.0f;
 
                 Vector3 velocity = position - lastPosition;
+                lastPosition = position;
 
                 // Fractional accumulator. At 1 particle per second and 60 updates per second, each
                 // update adds about 0.0167, so one particle goes out roughly every 60 updates.

@@ -34,5 +34,17 @@ namespace JetOut.Tests
             // Once stopped, the last of them retire.
             Assert.Equal(0, points[7]);
         }
+
+        [Fact]
+        public void AFullBufferWhoseParticlesAllRetireTakesNewOnes()
+        {
+            GameRun game = new GameRun();
+            // Three particles fill the buffer and retire together, with nothing left to draw.
+            File.WriteAllText(game.ContentFile("ParticleTest.xml"), "<ParticleSystemSettings><MaxParticles>4</MaxParticles></ParticleSystemSettings>");
+
+            string output = game.Run("F1\n\nSpace\n\n*30\nshow\n*200\nshow\nSpace\n\n*30\nshow\n", "particles");
+
+            Assert.Equal(new List<int> { 3, 0, 3 }, GameRun.Drawn(output, 0));
+        }
     }
 }
