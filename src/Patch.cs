@@ -124,8 +124,8 @@ namespace JetOut
         public void Collide(ref World.CollisionData data)
         {
             // The velocity is one step of movement, so the bounds are hit only when the box is
-            // reached within that step.
-            Ray r = new Ray(data.colData.position, data.colData.velocity);
+            // reached within that step's length along its direction.
+            Ray r = new Ray(data.colData.position, data.colData.normalizedVelocity);
             float len = data.colData.velocity.Length();
             float? bp = r.Intersects(bounds);
 

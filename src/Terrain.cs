@@ -108,27 +108,31 @@ namespace JetOut
 
         public void UnloadGraphicsContent(bool unloadAllContent)
         {
-			effect = null;
+            // Only a full unload releases anything, as only a full load rebuilds it.
+            if (unloadAllContent)
+            {
+                effect = null;
 
-            // Patches hold their own GPU buffers; they are released here and rebuilt by
-            // CreateBuffers on the next load.
-            foreach (Patch patch in patches)
-                patch.DeleteBuffers();
+                // Patches hold their own GPU buffers; they are released here and rebuilt by
+                // CreateBuffers on the next load.
+                foreach (Patch patch in patches)
+                    patch.DeleteBuffers();
 
-            if (vertexBuffer != null)
-            {
-                vertexBuffer.Dispose();
-                vertexBuffer = null;
-            }
-            if (indexBuffer != null)
-            {
-                indexBuffer.Dispose();
-                indexBuffer = null;
-            }
-            if (quadVertexDecl != null)
-            {
-                quadVertexDecl.Dispose();
-                quadVertexDecl = null;
+                if (vertexBuffer != null)
+                {
+                    vertexBuffer.Dispose();
+                    vertexBuffer = null;
+                }
+                if (indexBuffer != null)
+                {
+                    indexBuffer.Dispose();
+                    indexBuffer = null;
+                }
+                if (quadVertexDecl != null)
+                {
+                    quadVertexDecl.Dispose();
+                    quadVertexDecl = null;
+                }
             }
         }
 
@@ -302,11 +306,11 @@ namespace JetOut
 
             Vector3 side, up;
 
-            // The diagonal split alternates by row, so even and odd rows test different triangle
-            // halves.
+            // Each cell is split along its diagonal from p10 to p01, as the patches' collision and
+            // ray tests split it; the side is found from the position inside the cell.
             if (zi % 2 == 0)
             {
-                if (dz > dx) // first triangle
+                if ((dx - xi) + (dz - zi) < 1) // first triangle
                 {
                     side = p10 - p00;
                     up = p01 - p00;
@@ -319,7 +323,7 @@ namespace JetOut
             }
             else
             {
-                if (dz > quadSize - dx)
+                if ((dz - zi) < 1 - (dx - xi))
                 {
                     side = p10 - p00;
                     up = p10 - p01;

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -55,6 +57,47 @@ namespace JetOut.Tests
 
             Assert.Null(tree.Intersects(new Ray(new Vector3(-150, 50, 30), Vector3.Up)));
             Assert.Null(tree.Intersects(new Ray(new Vector3(300, 50, 30), Vector3.Down)));
+        }
+
+        [Fact]
+        public void AShortStepDownOntoAPatchCollides()
+        {
+            // A sphere of radius 0.1, 0.4 above the ground, moving 0.5 down: it lands after 0.3.
+            World.CollisionData data = new World.CollisionData();
+            data.colData.Reset(new Vector3(50, 0.4f, 50), new Vector3(0, -0.5f, 0), 0.1f, 0.6f);
+            tree.Collide(ref data);
+            Assert.True(data.colData.collision);
+        }
+
+        [Fact]
+        public void TerrainHeightLiesOnTheSurfaceInEvenAndOddRows()
+        {
+            // A height map whose cells are not flat, so each cell's two triangles differ.
+            string name = "heights-" + Guid.NewGuid().ToString("N") + ".raw";
+            string file = Path.Combine(AppContext.BaseDirectory, "Content", name);
+            byte[] heights = new byte[513 * 513];
+            for (int z = 0; z < 16; z++)
+            {
+                for (int x = 0; x < 16; x++)
+                {
+                    heights[z * 513 + x] = (byte)(x * z);
+                }
+            }
+            File.WriteAllBytes(file, heights);
+            Terrain terrain = new Terrain(name, 16, 5000, 100);
+            File.Delete(file);
+
+            // Cells from x = 3 to 4, in row 2 and in row 5, on each side of their diagonal.
+            float cell = 5000 / 512.0f;
+            foreach (float z in new float[] { 2.3f, 2.7f, 5.3f, 5.7f })
+            {
+                foreach (float x in new float[] { 3.2f, 3.8f })
+                {
+                    Vector3 above = new Vector3(-2500 + x * cell, 1000, -2500 + z * cell);
+                    float surface = 1000 - terrain.Intersects(new Ray(above, Vector3.Down)).Value;
+                    Assert.Equal(surface, terrain.GetHeight(above.X, above.Z), 2);
+                }
+            }
         }
     }
 }
