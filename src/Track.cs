@@ -14,8 +14,7 @@ namespace JetOut
     {
         private World world;
 		/// <summary>
-		/// Shared static instance: the loader and this initializer hand out the same object, so
-		/// edits to it affect every track that falls back to it.
+		/// DefaultTrackData is a new object each time, so no two tracks share their data.
 		/// </summary>
 		private TrackData trackData = DefaultTrackData;
 
@@ -128,15 +127,15 @@ namespace JetOut
 			System.IO.FileStream fs = FileHelper.LoadGameContentFile(trackFile);
 			if (fs != null)
 			{
-				System.IO.StreamReader reader = new System.IO.StreamReader(fs);
-				XmlSerializer xml = new XmlSerializer(typeof(TrackData));
-				trackData = (TrackData)xml.Deserialize(reader.BaseStream);
-				reader.Close();				
+				using (System.IO.StreamReader reader = new System.IO.StreamReader(fs))
+				{
+					XmlSerializer xml = new XmlSerializer(typeof(TrackData));
+					trackData = (TrackData)xml.Deserialize(reader.BaseStream);
+				}
 			}
 			else
 			{
-				// No file found: reuses the shared default and appends two start points to its
-				// list, so each fallback load adds two more to it.
+				// No file found: a new default track with two start points.
 				trackData = DefaultTrackData;
 				trackData.PlayerStartpoints.Add(new TrackData.PlayerStartpoint(0));
 				trackData.PlayerStartpoints.Add(new TrackData.PlayerStartpoint(1));
@@ -201,9 +200,10 @@ namespace JetOut
 
 			XmlSerializer xml = new XmlSerializer(typeof(TrackData));
 			System.IO.FileStream fs = FileHelper.CreateGameContentFile(trackFilePath);
-			System.IO.StreamWriter writer = new System.IO.StreamWriter(fs);
-			xml.Serialize(writer, trackData);
-			writer.Close();
+			using (System.IO.StreamWriter writer = new System.IO.StreamWriter(fs))
+			{
+				xml.Serialize(writer, trackData);
+			}
 		}
 
 		public void SetupPlayers(int numPlayers)
@@ -243,7 +243,10 @@ namespace JetOut
 			get { return world; }
 		}
 
-		public static TrackData DefaultTrackData = new TrackData("DefaultTrack", "suzuka.raw", 5000, 100, 10, 3);
+		public static TrackData DefaultTrackData
+		{
+			get { return new TrackData("DefaultTrack", "suzuka.raw", 5000, 100, 10, 3); }
+		}
     }
 
 	public class PlayerStartPoint

@@ -130,8 +130,7 @@ public class TrackEditor : GameScreen
         }
 
         /// <summary>
-        /// Picks the nearest object hit by the ray. On a miss, SelectedObject is left as it was,
-        /// not cleared.
+        /// Picks the nearest object hit by the ray. On a miss, SelectedObject is cleared.
         /// </summary>
         public void SelectObjectAtCursor(int mouseX, int mouseY)
         {
@@ -150,10 +149,7 @@ public class TrackEditor : GameScreen
                 }
             }
 
-            if (to != null)
-            {
-                SelectedObject = to;
-            }
+            SelectedObject = to;
 
         }
 
@@ -647,6 +643,17 @@ public class TrackEditor : GameScreen
             checkpoint = null;
         }
 
+        /// <summary>
+        /// Leaving the mode drops a checkpoint that is half placed.
+        /// </summary>
+        public override void End()
+        {
+            if (isSetting)
+            {
+                State.track.RemoveCheckpoint(checkpoint);
+            }
+        }
+
         public override void Update(GameTime gameTime)
         {
             base.Update(gameTime);
@@ -810,8 +817,8 @@ public class TrackEditor : GameScreen
     }
 
     /// <summary>
-    /// While the name box is open, all keys go to the text box and none switch modes. The state
-    /// still updates underneath.
+    /// While the name box is open, all keys go to the text box: none switch modes, and the state
+    /// and its mode wait.
     /// </summary>
     public override void Update(GameTime gameTime)
     {
@@ -867,11 +874,11 @@ public class TrackEditor : GameScreen
             {
                 LoadingScreen.Load(this.ScreenManager, new EventHandler<EventArgs>(LoadMenuScreen), null);
             }
-        }
 
-        // Runs after the key handling, so a mode switched to this frame gets its first Update in
-        // the same frame.
-        state.Update(gameTime);
+            // Runs after the key handling, so a mode switched to this frame gets its first Update
+            // in the same frame.
+            state.Update(gameTime);
+        }
     }
     public void LoadMenuScreen(object sender, EventArgs args)
     {

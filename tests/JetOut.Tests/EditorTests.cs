@@ -69,28 +69,35 @@ namespace JetOut.Tests
         }
 
         [Fact]
-        public void EditorDropsHalfCheckpointsKeepsLapsAtZeroAndDeletesTheSelection()
+        public void EditorStartsAfreshDropsHalfCheckpointsAndEditsOnlyTheClickedObject()
         {
             GameRun game = new GameRun();
-            string output = game.Run(OpenEditor +
-                // a checkpoint begun, then a right click
-                "D2\n\nmouse=555,418\nleft\n\nright\n\nshow\n" +
+            // The editor opened a second time, on a track with no file.
+            string output = game.Run(OpenEditor + "Escape\n\n\n" + OpenEditor +
+                // a checkpoint begun, then a right click; another begun, then a change of mode
+                "D2\n\nmouse=555,418\nleft\n\nright\n\nshow\nD2\n\nmouse=555,418\nleft\n\nD4\n\n" +
                 // from three laps, four times fewer
-                "D4\n\nPageDown\n\nPageDown\n\nPageDown\n\nPageDown\n\nshow\n" +
+                "PageDown\n\nPageDown\n\nPageDown\n\nPageDown\n\nshow\n" +
                 // an object added, selected and deleted
                 "Space\n\nmouse=454,506\nleft\n\nleft\n\nshow\nDelete\n\nshow\n" +
-                "F1\n\nEnter\n\n");
+                // another added: a click on nothing selects nothing, a click on it selects it, and
+                // the name typed while saving does not reach it
+                "Space\n\nleft\n\nmouse=10,10\nleft\n\nshow\nmouse=454,506\nleft\n\nF1\n\nN\n\nG\n\nEnter\n\n");
 
             List<List<string>> shows = GameRun.Shows(output);
             Assert.Contains("left mouse to select object", shows[0]);
             Assert.Contains("number of laps: 0", shows[1]);
             Assert.Contains("edit object: ", shows[2]);
             Assert.Contains("left mouse to select object", shows[3]);
+            Assert.Contains("left mouse to select object", shows[4]);
 
-            TrackData saved = ReadTrack(game, "Track1");
+            TrackData saved = ReadTrack(game, "Track1ng");
             Assert.Empty(saved.Checkpoints);
             Assert.Equal(0, saved.NumLaps);
-            Assert.Empty(saved.TrackObjects);
+            Assert.Equal(2, saved.PlayerStartpoints.Count);
+            TrackData.TrackObject added = Assert.Single(saved.TrackObjects);
+            Assert.Equal("aarni_jet2", added.ModelName);
+            Assert.False(added.EnableCollisions);
         }
     }
 }
