@@ -50,16 +50,20 @@ namespace JetOut
                 Vector3 centerOffset = sphere.Center - meshSphere.Center;
                 float distance = centerOffset.Length();
 
-                // Only the center distance is tested, so a mesh whose center lies inside the
-                // sphere but whose edge reaches outside does not grow it.
-                if( distance > sphere.Radius )
+                // A mesh sphere that holds the current one replaces it; one that reaches outside
+                // it grows it.
+                if( distance + sphere.Radius <= meshSphere.Radius )
+                {
+                    sphere = meshSphere;
+                }
+                else if( distance + meshSphere.Radius > sphere.Radius )
                 {
                     // Example: current radius 1, mesh radius 2 and centers 5 apart give a new
-                    // radius of 8, centered halfway across the combined span.
-                    float radius = distance + sphere.Radius + meshSphere.Radius;
+                    // radius of 4, centered halfway across the combined span of 8.
+                    float radius = (distance + sphere.Radius + meshSphere.Radius) * 0.5f;
 
                     centerOffset.Normalize();
-                    sphere.Center = meshSphere.Center + centerOffset * radius * 0.5f;
+                    sphere.Center = meshSphere.Center + centerOffset * (radius - meshSphere.Radius);
                     sphere.Radius = radius;
                 }
             }
@@ -137,9 +141,10 @@ namespace JetOut
             if( boundingModel != null )
             {
                 // With a collision mesh, the sphere is rebuilt around its transformed points,
-                // which already include the world matrix.
+                // which already include the world matrix; the radius before scaling comes from the
+                // untransformed points.
                 boundingSphere = BoundingSphere.CreateFromPoints( boundingModel.TransformedPoints );
-                originalBoundingSphereRadius = boundingSphere.Radius;
+                originalBoundingSphereRadius = BoundingSphere.CreateFromPoints( boundingModel.Points ).Radius;
             }
             else
             {
@@ -161,7 +166,10 @@ namespace JetOut
         {
             set
             {
+                // Moves this user from the old model to the new one, so only the new one calls it.
+                model.RemoveUser(this);
                 model = value;
+                model.AddUser(this);
                 OnModelLoaded();
             }
             get
