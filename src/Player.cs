@@ -694,7 +694,9 @@ namespace JetOut {
         /// <summary>
         /// Emits particles along the straight line from last frame's position, at 3 particles per
         /// unit of speed. Leftover time carries between frames so the emission rate does not depend
-        /// on frame rate. With zero speed the interval is infinite and nothing is emitted.
+        /// on frame rate; it is kept under one interval, so no particle goes behind last frame's
+        /// position. With zero speed the interval is infinite and nothing is emitted. Water
+        /// spray is emitted on water, ground particles on the ground, and none in the air.
         /// </summary>
         public void UpdateParticles(GameTime gameTime, float deltaTime)
         {
@@ -718,6 +720,7 @@ namespace JetOut {
                 //particle generating rate depends on the ship's speed
                 particlesPerSecond = shipSpeed * 3;
                 timeBetweenParticles = 1.0f / particlesPerSecond;
+                timeLeftOver = Math.Min(timeLeftOver, timeBetweenParticles);
 
                 //variables for calculating the trail of particles
                 float currentTimeLeftOver = timeLeftOver + dt;
@@ -732,7 +735,14 @@ namespace JetOut {
 
                     Vector3 afterburnerEnd = Vector3.Transform(transforms[turbines[0]].Translation, Model.InitMatrix * WorldMatrix);
                     Vector3 afterburnerEnd2 = Vector3.Transform(transforms[turbines[1]].Translation, Model.InitMatrix * WorldMatrix);
-                    waterParticleSystem.AddParticle(shipPositionForParticle, currentShipVelocity);
+                    if (shipState == State.ON_WATER)
+                    {
+                        waterParticleSystem.AddParticle(shipPositionForParticle, currentShipVelocity);
+                    }
+                    else if (shipState == State.ON_GROUND)
+                    {
+                        groundParticleSystem.AddParticle(shipPositionForParticle, currentShipVelocity);
+                    }
 
                 }
                 timeLeftOver = currentTimeLeftOver;
