@@ -46,6 +46,10 @@ namespace JetOut
 
         public override void UnloadGraphicsContent(bool unloadAllContent)
         {
+            if (unloadAllContent)
+            {
+                logoBatch.Dispose();
+            }
         }
 
         public override void Update(GameTime gameTime)

@@ -251,6 +251,8 @@ namespace JetOut
                 // and the bounding model effect, which are reloaded on the next full load.
                 content.Unload();
                 lineRenderer.Dispose();
+                foregroundBatch.Dispose();
+                BoundingModel.vertexDecl.Dispose();
             }
         }
 

@@ -200,6 +200,12 @@ namespace JetOut
             {
                 screen.UnloadGraphicsContent(unloadAllContent);
             }
+
+            // The sprite batch is made anew on each full load.
+            if (unloadAllContent)
+            {
+                spriteBatch.Dispose();
+            }
         }
 
         /// <summary>

@@ -15,6 +15,10 @@ namespace Microsoft.Xna.Framework.Graphics
             this.graphicsDevice = graphicsDevice;
         }
 
+        public void Dispose()
+        {
+        }
+
         public void Begin()
         {
         }
