@@ -65,14 +65,13 @@ namespace JetOut
         public float? Intersect(Ray ray)
         {
             float? distanceToModel = null;
-            // Returns the distance to the first face in list order that the ray hits, which need
-            // not be the nearest face.
+            // Returns the distance to the nearest face that the ray hits.
             foreach (BoundingModelFace face in faces)
             {
-                distanceToModel = CollisionHelper.IntersectTriangle(ray, float.MaxValue, transformedPoints[face.v[0]],
+                float? distanceToFace = CollisionHelper.IntersectTriangle(ray, float.MaxValue, transformedPoints[face.v[0]],
                     transformedPoints[face.v[1]], transformedPoints[face.v[2]]);
-                if (distanceToModel != null)
-                    break;
+                if (distanceToFace != null && (distanceToModel == null || distanceToFace < distanceToModel))
+                    distanceToModel = distanceToFace;
             }
             return distanceToModel;
         }
