@@ -45,8 +45,10 @@ namespace JetOut
             }
 
             XmlSerializer serializer = new XmlSerializer(typeof(GameSettings));
-            instance = (GameSettings)serializer.Deserialize(stream);
-            stream.Close();
+            using (stream)
+            {
+                instance = (GameSettings)serializer.Deserialize(stream);
+            }
         }
     }
 }

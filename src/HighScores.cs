@@ -35,8 +35,10 @@ namespace JetOut
             if (stream != null)
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(RecordData));
-                data = (RecordData)serializer.Deserialize(stream);
-                stream.Close();
+                using (stream)
+                {
+                    data = (RecordData)serializer.Deserialize(stream);
+                }
             }
 
             foreach (TrackList.Track track in new TrackList().Tracks)
@@ -81,9 +83,10 @@ namespace JetOut
         public void Save()
         {
             XmlSerializer serializer = new XmlSerializer(typeof(RecordData));
-            StreamWriter writer = new StreamWriter(FileHelper.CreateGameContentFile(RecordsFile));
-            serializer.Serialize(writer, data);
-            writer.Close();
+            using (StreamWriter writer = new StreamWriter(FileHelper.CreateGameContentFile(RecordsFile)))
+            {
+                serializer.Serialize(writer, data);
+            }
         }
     }
 }

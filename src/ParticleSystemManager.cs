@@ -83,9 +83,10 @@ namespace JetOut
         public static void Save(string name)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ParticleSystemSettings));
-            StreamWriter writer = new StreamWriter(FileHelper.CreateGameContentFile("Content\\" + name + ".xml"));
-            serializer.Serialize(writer, GetParticleSystem(name).Settings);
-            writer.Close();
+            using (StreamWriter writer = new StreamWriter(FileHelper.CreateGameContentFile("Content\\" + name + ".xml")))
+            {
+                serializer.Serialize(writer, GetParticleSystem(name).Settings);
+            }
         }
 
         /// <summary>
@@ -100,8 +101,10 @@ namespace JetOut
             }
 
             XmlSerializer serializer = new XmlSerializer(typeof(ParticleSystemSettings));
-            GetParticleSystem(name).Settings = (ParticleSystemSettings)serializer.Deserialize(stream);
-            stream.Close();
+            using (stream)
+            {
+                GetParticleSystem(name).Settings = (ParticleSystemSettings)serializer.Deserialize(stream);
+            }
         }
     }
 }

@@ -63,12 +63,13 @@ namespace JetOut
                 return;
             }
 
-            StreamReader sr = new StreamReader(stream);
-            XmlSerializer deserializer = new XmlSerializer(typeof(List<Track>));
-            // Replaces the list object, so a list taken from Tracks earlier no longer reflects the
-            // loaded tracks.
-            tracks = (List<Track>)deserializer.Deserialize(sr.BaseStream);
-            sr.Close();
+            using (StreamReader sr = new StreamReader(stream))
+            {
+                XmlSerializer deserializer = new XmlSerializer(typeof(List<Track>));
+                // Replaces the list object, so a list taken from Tracks earlier no longer reflects
+                // the loaded tracks.
+                tracks = (List<Track>)deserializer.Deserialize(sr.BaseStream);
+            }
 
         }
 
@@ -76,10 +77,10 @@ namespace JetOut
         {
 
             XmlSerializer serializer = new XmlSerializer(typeof(List<Track>));
-            StreamWriter sw = new StreamWriter(FileHelper.CreateGameContentFile(@"Content\tracklist.xml"));
-
-            serializer.Serialize(sw, tracks);
-            sw.Close();
+            using (StreamWriter sw = new StreamWriter(FileHelper.CreateGameContentFile(@"Content\tracklist.xml")))
+            {
+                serializer.Serialize(sw, tracks);
+            }
 
         }
     }
