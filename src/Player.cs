@@ -658,9 +658,10 @@ namespace JetOut {
 
 			// Checkpoints must be hit in order, and only the expected one is tested. The finish
 			// line starts a new lap and clears the split time, while any other checkpoint records
-			// the elapsed lap time. The index wraps to 0 after the last checkpoint.
-			Checkpoint checkpoint = track.Checkpoints[checkpointIndex];
-			if (checkpoint.Collide(shipPos, shipVelocity * timeDelta, shipRadius))
+			// the elapsed lap time. The index wraps to 0 after the last checkpoint. A track with no
+			// checkpoints counts no laps.
+			Checkpoint checkpoint = track.Checkpoints.Count > 0 ? track.Checkpoints[checkpointIndex] : null;
+			if (checkpoint != null && checkpoint.Collide(shipPos, shipVelocity * timeDelta, shipRadius))
 			{
 				if (checkpoint.Finishline)
 				{

@@ -82,7 +82,9 @@ namespace JetOut.Tests
                 "Space\n\nmouse=454,506\nleft\n\nleft\n\nshow\nDelete\n\nshow\n" +
                 // another added: a click on nothing selects nothing, a click on it selects it, and
                 // the name typed while saving does not reach it
-                "Space\n\nleft\n\nmouse=10,10\nleft\n\nshow\nmouse=454,506\nleft\n\nF1\n\nN\n\nG\n\nEnter\n\n");
+                "Space\n\nleft\n\nmouse=10,10\nleft\n\nshow\nmouse=454,506\nleft\n\nF1\n\nN\n\nG\n\nEnter\n\n" +
+                // the saved track, with no checkpoints, races
+                "Escape\n\n\nEnter\n\nDown\n\nEnter\n\n*200\nUp *30\nshow\n");
 
             List<List<string>> shows = GameRun.Shows(output);
             Assert.Contains("left mouse to select object", shows[0]);
@@ -90,6 +92,7 @@ namespace JetOut.Tests
             Assert.Contains("edit object: ", shows[2]);
             Assert.Contains("left mouse to select object", shows[3]);
             Assert.Contains("left mouse to select object", shows[4]);
+            Assert.Contains("Lap 0/0", shows[5]);
 
             TrackData saved = ReadTrack(game, "Track1ng");
             Assert.Empty(saved.Checkpoints);
