@@ -211,8 +211,9 @@ namespace JetOut
 
             // Emitter velocity scaled by InheritVelocity. At 0 the emitter's motion is ignored.
             Vector3 particleVelocity = velocity * settings.InheritVelocity;
-            particleVelocity.X += (float)Math.Cos(radAngle * MathHelper.TwoPi) * MathHelper.Lerp(settings.MinHorizontalSpeed, settings.MaxHorizontalSpeed, rand1);
-            particleVelocity.Z += (float)Math.Sin(horizontalSpeedGen * MathHelper.TwoPi) * MathHelper.Lerp(settings.MinHorizontalSpeed, settings.MaxHorizontalSpeed, radAngle);
+            // One angle and one speed, so the horizontal direction lies on a circle.
+            particleVelocity.X += (float)Math.Cos(radAngle * MathHelper.TwoPi) * MathHelper.Lerp(settings.MinHorizontalSpeed, settings.MaxHorizontalSpeed, horizontalSpeedGen);
+            particleVelocity.Z += (float)Math.Sin(radAngle * MathHelper.TwoPi) * MathHelper.Lerp(settings.MinHorizontalSpeed, settings.MaxHorizontalSpeed, horizontalSpeedGen);
             particleVelocity.Y += MathHelper.Lerp(settings.MinVerticalSpeed, settings.MaxVerticalSpeed, verticalSpeedGen);
 
             particles[firstFreeParticle].Velocity = particleVelocity;
