@@ -9,7 +9,7 @@ namespace JetOut
 {
     /// <summary>
     /// A triangle mesh used for collision and debug drawing. Transform must run before Intersect,
-    /// CollideTrasformed or Render, because those use the transformed points and vertices.
+    /// CollideTransformed or Render, because those use the transformed points and vertices.
     /// </summary>
     public class BoundingModel
     {
@@ -58,7 +58,7 @@ namespace JetOut
                 vertices[i].Position = transformedPoints[i];
                 vertices[i].Color = Color.Red;
             }
-            // This box serves as the cheap early-out test in CollideTrasformed.
+            // This box serves as the cheap early-out test in CollideTransformed.
             boundingBox = BoundingBox.CreateFromPoints(transformedPoints);
         }
 
@@ -76,7 +76,7 @@ namespace JetOut
             return distanceToModel;
         }
 
-        public void CollideTrasformed(ref CollisionHelper.CollisionData collisionData)
+        public void CollideTransformed(ref CollisionHelper.CollisionData collisionData)
         {
             // Faces are tested only when the ray hits the bounding box closer than
             // distanceToTravel.

@@ -260,7 +260,7 @@ namespace JetOut
         /// Particles are kept in birth order, so retiring stops at the first one still younger than
         /// Duration.
         /// </summary>
-        private void RetireActiveParicles()
+        private void RetireActiveParticles()
         {
             float particleDuration = settings.Duration;
 
@@ -313,7 +313,7 @@ namespace JetOut
 
             // Retire before freeing, so particles retired in this update still wait their three
             // draws.
-            RetireActiveParicles();
+            RetireActiveParticles();
             FreeRetiredParticles();
         }
 

@@ -153,8 +153,8 @@ namespace JetOut
                 {
                     // Patches are laid out from -worldSize/2, so the terrain is centred on the
                     // origin.
-                    float worldX = -worldSize / 2.0f + patchX * (patchWorldSize + 0.0f);
-                    float worldZ = -worldSize / 2.0f + patchY * (patchWorldSize + 0.0f);
+                    float worldX = -worldSize / 2.0f + patchX * patchWorldSize;
+                    float worldZ = -worldSize / 2.0f + patchY * patchWorldSize;
                     
                     Patch patch = new Patch(
                         patchSize, 
@@ -203,7 +203,7 @@ namespace JetOut
         }
 
         /// <summary>
-        /// Must run before Render and before VisibileObjects is read, since both use the lists
+        /// Must run before Render and before VisibleObjects is read, since both use the lists
         /// filled here.
         /// </summary>
         public void ResolveVisibility(Matrix view, Matrix projection)
@@ -268,7 +268,7 @@ namespace JetOut
                 patchList[i].Draw();
         }
 
-        public List<WorldObject> VisibileObjects 
+        public List<WorldObject> VisibleObjects 
         { get { return visibleWorldObjects; } }
 
         public void Collide(ref World.CollisionData data)
@@ -338,9 +338,9 @@ namespace JetOut
             Vector3 normal = Vector3.Cross(up, side);
             // Solves the plane equation n·p = n·p10 for y at the given x and z; a vertical
             // triangle gives normal.Y = 0 and a divide by zero.
-            float dist = (Vector3.Dot(normal, p10) - x * normal.X - z * normal.Z) / normal.Y;
+            float height = (Vector3.Dot(normal, p10) - x * normal.X - z * normal.Z) / normal.Y;
 
-            return dist;
+            return height;
         }
 
         private Vector3 GetVertex(int x, int z)

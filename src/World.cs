@@ -103,7 +103,7 @@ namespace JetOut
             Skybox.Render(reflectionView, fov, aspect);
 
             // Visibility must be resolved before RenderWorldObjects, because that method draws
-            // terrain.VisibileObjects.
+            // terrain.VisibleObjects.
             Terrain.ResolveVisibility(reflectionView, projection);
             Terrain.Render(reflectionView, projection, false);
 
@@ -144,7 +144,7 @@ namespace JetOut
             // Starts an empty frame, so only objects that the terrain reports as visible are
             // drawn.
             RenderManager.StartNewFrame();
-            foreach (WorldObject visible in terrain.VisibileObjects)
+            foreach (WorldObject visible in terrain.VisibleObjects)
                 visible.AddToRender();
 
             RenderManager.Render(view, projection);

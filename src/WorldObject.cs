@@ -234,9 +234,9 @@ namespace JetOut
             vy = Vector3.Transform(vy, worldMat);
             vz = Vector3.Transform(vz, worldMat);
 
-            var vxl = vx.Length();
-            var vyl = vy.Length();
-            var vzl = vz.Length();
+            float vxl = vx.Length();
+            float vyl = vy.Length();
+            float vzl = vz.Length();
 
 
             float maxLen1 = System.Math.Max(vxl, vyl);
@@ -352,7 +352,7 @@ namespace JetOut
             {
                 if (boundingModel != null)
                 {
-                    boundingModel.CollideTrasformed(ref collisionData.colData);
+                    boundingModel.CollideTransformed(ref collisionData.colData);
                 }
             }
         }
