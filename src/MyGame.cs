@@ -22,8 +22,8 @@ namespace JetOut
         {
             particleTest = args.Length > 0 && args[0] == "particles";
 
-            float specpower = 0.25f;
-            float specstrenght = 0.5f;
+            float ambientStrength = 0.25f;
+            float jetAmbientStrength = 0.5f;
 
             // Arguments are name, diffuse, normal and environment texture names, diffuse, ambient
             // and specular colors, specular power and environment amount.
@@ -32,7 +32,7 @@ namespace JetOut
                                                        "alus_normals",
                                                        "cubemap",
                                                        Color.White.ToVector4() * 0.85f,
-                                                       Color.White.ToVector4() * specstrenght,
+                                                       Color.White.ToVector4() * jetAmbientStrength,
                                                        Color.White.ToVector4(),
                                                        100f,
                                                        0f ) );
@@ -42,7 +42,7 @@ namespace JetOut
                                                        "alus_normals",
                                                        "cubemap",
                                                        Color.White.ToVector4() * 0.85f,
-                                                       Color.White.ToVector4() * specstrenght,
+                                                       Color.White.ToVector4() * jetAmbientStrength,
                                                        Color.White.ToVector4(),
                                                        100f,
                                                        0f ) );
@@ -52,7 +52,7 @@ namespace JetOut
                                                        "alus_normals",
                                                        "cubemap",
                                                        Color.White.ToVector4() * 0.85f,
-                                                       Color.White.ToVector4() * specstrenght,
+                                                       Color.White.ToVector4() * jetAmbientStrength,
                                                        Color.White.ToVector4(),
                                                        100f,
                                                        0f ) );
@@ -74,7 +74,7 @@ namespace JetOut
                                                        "rock_bump",
                                                        "cubemap",
                                                        Color.White.ToVector4(),
-                                                       Color.White.ToVector4() * specpower,
+                                                       Color.White.ToVector4() * ambientStrength,
                                                        Color.White.ToVector4(),
                                                        1000f,
                                                        0.1f ) );
@@ -84,7 +84,7 @@ namespace JetOut
                                                        "hmap9",
                                                        "cubemap",
                                                        Color.White.ToVector4(),
-                                                       Color.White.ToVector4() * specpower,
+                                                       Color.White.ToVector4() * ambientStrength,
                                                        Color.White.ToVector4(),
                                                        500f,
                                                        0.1f ) );
@@ -94,7 +94,7 @@ namespace JetOut
                                            "silta_normals",
                                            "cubemap",
                                            Color.White.ToVector4(),
-                                           Color.White.ToVector4() * specpower,
+                                           Color.White.ToVector4() * ambientStrength,
                                            Color.White.ToVector4(),
                                            500f,
                                            0.1f ) );
@@ -104,7 +104,7 @@ namespace JetOut
                                            "silta_normals",
                                            "cubemap",
                                            Color.White.ToVector4(),
-                                           Color.White.ToVector4() * specpower,
+                                           Color.White.ToVector4() * ambientStrength,
                                            Color.White.ToVector4(),
                                            500f,
                                            0.1f ) );
@@ -114,7 +114,7 @@ namespace JetOut
                                "silta_normals",
                                "cubemap",
                                Color.White.ToVector4(),
-                               Color.White.ToVector4() * specpower,
+                               Color.White.ToVector4() * ambientStrength,
                                Color.Black.ToVector4(),
                                500f,
                                0.1f ) );
