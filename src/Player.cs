@@ -15,7 +15,7 @@ namespace JetOut {
 
 		private const float SuperScale = 1.0f;
 		private const float shipScale = 0.402f;
-		private const float MaxSpeedMetersPerSec = 83.333336f; //300 km/h
+		private const float MaxSpeedMetersPerSec = 300 / 3.6f; //300 km/h
 		private const float MaxAccelerationPerSec = 80000;
 		private const float AirFrictionForSpeed = 0.66f;
 		private const float Gravity = -9.81f * 2;
@@ -215,7 +215,6 @@ namespace JetOut {
 			
             base.OnModelLoaded();
 
-			int i = 0;
 			foreach (ModelMesh mesh in Model.Model.Meshes)
 			{
                 if (mesh.ParentBone.Parent.Name == "Potkuri1")
@@ -226,8 +225,6 @@ namespace JetOut {
                 {
                     turbines.Add(mesh.ParentBone.Index);
                 }
-
-                i++;
 			}
 		}
 
@@ -504,9 +501,6 @@ namespace JetOut {
 			shipDir = Vector3.Transform(new Vector3(0, 0, -1), shipRot);
 			shipDir.Normalize();
 
-			Vector3 wanderDir = WorldMatrix.Forward;
-			wanderDir.Normalize();
-			
 			shipForce += shipDir * newAccelerationForce;
 
 			// shipForce is a one-frame impulse set by collisions or ApplyForce. It is consumed
@@ -522,7 +516,7 @@ namespace JetOut {
 			// AirFriction when moving backwards, damping sideways slides. Gravity applies only in
 			// the air.
 			if (shipState == State.ON_GROUND)
-				frictionForce = -(shipVelocity / shipMass) * ((float)GroundFriction);
+				frictionForce = -(shipVelocity / shipMass) * GroundFriction;
 			else if (shipState == State.ON_WATER)
 			{
 				float dotFriction = 0;
@@ -534,11 +528,11 @@ namespace JetOut {
 					dotFriction = Math.Max(0, dot) * AirFriction;
 				}
 
-				frictionForce = -(shipVelocity / shipMass) * ((float)(WaterFriction + dotFriction));
+				frictionForce = -(shipVelocity / shipMass) * (WaterFriction + dotFriction);
 			}
 			else
 			{
-				frictionForce = -(shipVelocity / shipMass) * ((float)AirFriction);
+				frictionForce = -(shipVelocity / shipMass) * AirFriction;
 				gravityForce = new Vector3(0, Gravity, 0);
 			}
 			shipVelocity += (acceleration + gravityForce + frictionForce) * timeDelta;
@@ -627,34 +621,33 @@ namespace JetOut {
 
 			for (int i = 0; i < 4; i++)
 			{
-				float terrainHeight2 = track.World.Terrain.GetHeight(points[i].X, points[i].Z) + shipRadius;
+				float cornerHeight = track.World.Terrain.GetHeight(points[i].X, points[i].Z) + shipRadius;
 				
-				if (terrainHeight2 < track.World.Water.Height)
+				if (cornerHeight < track.World.Water.Height)
 				{
-					terrainHeight2 = track.World.Water.Height + shipRadius;
+					cornerHeight = track.World.Water.Height + shipRadius;
 				}
 
-				float daHeight = terrainHeight2;
-				if (points[i].Y < daHeight)
+				if (points[i].Y < cornerHeight)
 				{
-					points[i].Y = daHeight;
+					points[i].Y = cornerHeight;
 				}
 			}
 
-			Vector3 xo = points[3] - points[0];
-			Vector3 xm = points[2] - points[1];
-			Vector3 oy = points[1] - points[0];
-			Vector3 my = points[2] - points[3];
-			Vector3 ma = oy + my;
-			Vector3 aa = xo + xm;
-			ma.Normalize();
-			aa.Normalize();
-			Vector3 uu = Vector3.Cross(aa, ma);
-			uu.Normalize();
+			Vector3 rightEdge = points[3] - points[0];
+			Vector3 leftEdge = points[2] - points[1];
+			Vector3 frontEdge = points[1] - points[0];
+			Vector3 backEdge = points[2] - points[3];
+			Vector3 tiltLeft = frontEdge + backEdge;
+			Vector3 tiltBack = rightEdge + leftEdge;
+			tiltLeft.Normalize();
+			tiltBack.Normalize();
+			Vector3 tiltDown = Vector3.Cross(tiltBack, tiltLeft);
+			tiltDown.Normalize();
 
-			trackMatrix.Forward = Vector3.Lerp(trackMatrix.Forward, -aa, 0.1f);
-			trackMatrix.Up = Vector3.Lerp(trackMatrix.Up, -uu, 0.1f);
-			trackMatrix.Left = Vector3.Lerp(trackMatrix.Left, ma, 0.1f);
+			trackMatrix.Forward = Vector3.Lerp(trackMatrix.Forward, -tiltBack, 0.1f);
+			trackMatrix.Up = Vector3.Lerp(trackMatrix.Up, -tiltDown, 0.1f);
+			trackMatrix.Left = Vector3.Lerp(trackMatrix.Left, tiltLeft, 0.1f);
 
 			// Checkpoints must be hit in order, and only the expected one is tested. The finish
 			// line starts a new lap and clears the split time, while any other checkpoint records
@@ -701,9 +694,6 @@ namespace JetOut {
         /// </summary>
         public void UpdateParticles(GameTime gameTime, float deltaTime)
         {
-           
-            float dt = deltaTime;
-           
             if (groundParticleSystem == null)
             {
                 groundParticleSystem = ParticleSystemManager.GetParticleSystem("GroundParticles");
@@ -714,23 +704,23 @@ namespace JetOut {
                 waterParticleSystem = ParticleSystemManager.GetParticleSystem("WaterParticles");
             }
 
-            if (dt > 0)
+            if (deltaTime > 0)
             {
                 //calculations for approximating the ship's path by a sequence of straight lines.
-                Vector3 currentShipVelocity = (shipPos - oldShipPos) / dt;
+                Vector3 currentShipVelocity = (shipPos - oldShipPos) / deltaTime;
                 //particle generating rate depends on the ship's speed
                 particlesPerSecond = shipSpeed * 3;
                 timeBetweenParticles = 1.0f / particlesPerSecond;
                 timeLeftOver = Math.Min(timeLeftOver, timeBetweenParticles);
 
                 //variables for calculating the trail of particles
-                float currentTimeLeftOver = timeLeftOver + dt;
+                float currentTimeLeftOver = timeLeftOver + deltaTime;
                 float particleNum = -timeLeftOver;
                 while (currentTimeLeftOver > timeBetweenParticles)
                 {
                     particleNum += timeBetweenParticles;
                     currentTimeLeftOver -= timeBetweenParticles;
-                    float fraction = particleNum / dt;
+                    float fraction = particleNum / deltaTime;
                     //calculation of the particle position
                     Vector3 shipPositionForParticle = Vector3.Lerp(oldShipPos, shipPos, fraction);
 
@@ -757,9 +747,7 @@ namespace JetOut {
 			// bone transform itself.
 			for (int i = 0; i < turbines.Count; i++)
 			{
-				ref Matrix transform = ref this.transforms[turbines[i]];
-
-				transform = Matrix.CreateRotationZ(shipSpeed * 0.010f) * this.transforms[turbines[i]];
+				this.transforms[turbines[i]] = Matrix.CreateRotationZ(shipSpeed * 0.010f) * this.transforms[turbines[i]];
 			}
 		}
 
@@ -869,8 +857,8 @@ namespace JetOut {
         public override void Collide(ref World.CollisionData collisionData)
         {
 			BoundingSphere collisionSphere = new BoundingSphere(collisionData.colData.position, collisionData.colData.radius);
-			BoundingSphere planeSphere = new BoundingSphere(shipPos, shipRadius);
-            if (collisionSphere.Intersects(planeSphere))
+			BoundingSphere shipSphere = new BoundingSphere(shipPos, shipRadius);
+            if (collisionSphere.Intersects(shipSphere))
             {
                 collisionData.colData.collision = true;
                 collisionData.target = this;
