@@ -130,9 +130,6 @@ namespace JetOut
                 effect.Parameters["waveSpeed"].SetValue(waterWaveSpeed);
                 effect.Parameters["noiseSpeed"].SetValue(waterNoiseSpeed);
 
-                effect.Parameters["ReflectionMap"].SetValue(reflection);
-                effect.Parameters["NoiseMap"].SetValue(noise);
-
                 vertexDecl = new VertexDeclaration(BaseGame.Device, WaterVertex.VertexElements);
 
                 vertexBuffer = new VertexBuffer(BaseGame.Device,
@@ -196,25 +193,24 @@ namespace JetOut
         {
             Matrix inv = Matrix.Invert(view);
             Vector3 pos = inv.Translation;
-            Vector3 dir = pos + inv.Forward * 10.0f;
+            Vector3 target = pos + inv.Forward * 10.0f;
 
             Vector3 left = inv.Left;
 
             // Mirrors the camera height about the water: y becomes 2h - y, so a camera at 30 over
             // water at 10 moves to -10.
-            float height = -pos.Y + 2 * waterHeight;
-            float HEIGHT = -dir.Y + 2 * waterHeight;
+            float mirroredHeight = -pos.Y + 2 * waterHeight;
+            float mirroredTargetHeight = -target.Y + 2 * waterHeight;
 
-            Vector3 POS = new Vector3(pos.X, height, pos.Z);
-            Vector3 DIR = new Vector3(dir.X, HEIGHT, dir.Z);
+            Vector3 mirroredPos = new Vector3(pos.X, mirroredHeight, pos.Z);
+            Vector3 mirroredTarget = new Vector3(target.X, mirroredTargetHeight, target.Z);
 
-            Vector3 look = DIR - POS;
+            Vector3 look = mirroredTarget - mirroredPos;
 
             // The camera's left axis is kept and crossed with the mirrored look direction to build
             // an up vector for the flipped view.
-            Vector3 f = left;
-            Vector3 s = Vector3.Cross(f, look);
-            Matrix m = Matrix.CreateLookAt(POS, DIR, s);
+            Vector3 up = Vector3.Cross(left, look);
+            Matrix m = Matrix.CreateLookAt(mirroredPos, mirroredTarget, up);
 
             return m;
         }
@@ -233,9 +229,8 @@ namespace JetOut
             Matrix inv = Matrix.Invert(viewProjection);
             inv = Matrix.Transpose(inv);
             clipPlane = Vector4.Transform(clipPlane, inv);
-            Plane temp = new Plane(clipPlane);
 
-            BaseGame.Device.ClipPlanes[0].Plane = temp;
+            BaseGame.Device.ClipPlanes[0].Plane = new Plane(clipPlane);
             BaseGame.Device.ClipPlanes[0].IsEnabled = true;
         }
 
@@ -285,7 +280,7 @@ namespace JetOut
         {
             // Total game time drives wave and noise scrolling in the shader; this needs
             // LoadGraphicsContent to have set the effect first.
-            float time = (float)(gameTime.TotalGameTime).TotalSeconds;
+            float time = (float)gameTime.TotalGameTime.TotalSeconds;
             effect.Parameters["time0"].SetValue(time);
 
         }
