@@ -67,12 +67,12 @@ namespace JetOut
 			
 			
 			Vector3 diff = pos - boundingSphere.Center;
-			float x = diff.Length() - boundingSphere.Radius;
+			float sphereDistance = diff.Length() - boundingSphere.Radius;
 			float velLength = vel.Length();
 			// Accepts movement within one frame's travel plus twice the radius of the sphere
 			// surface.
 			float lengthLimit = velLength + 2.0f * radius;
-			if (x > lengthLimit)
+			if (sphereDistance > lengthLimit)
 				return false;
 
 			// The ray needs a unit direction so the hit distance is in world units and compares

@@ -16,10 +16,9 @@ namespace JetOut
         public HeightMap(string fileName)
         {
             this.size = 513;
-            int size = this.size;
             FileStream fs = FileHelper.LoadGameContentFile("Content\\" + fileName);
-            byte[] dataReverse = new byte[size * size];
-            fs.Read(dataReverse, 0, size * size);
+            byte[] rawData = new byte[size * size];
+            fs.Read(rawData, 0, size * size);
             fs.Close();
 
             this.data = new float[size * size];
@@ -27,7 +26,7 @@ namespace JetOut
             for (int i = 0; i < size * size; i++)
             {
                 // Heights are scaled to 0..1, e.g. 255 gives 1.0 and 128 gives about 0.5.
-                data[i] = (float)dataReverse[i] / 255.0f;
+                data[i] = rawData[i] / 255.0f;
             }
         }
 
@@ -37,7 +36,6 @@ namespace JetOut
         public HeightMap(Texture2D texture)
         {
             this.size = texture.Width;
-            int size = this.size;
 
             Color[] colors = new Color[size * size];
             texture.GetData<Color>(colors);
@@ -46,7 +44,7 @@ namespace JetOut
 
             for (int i = 0; i < size * size; i++)
             {
-                data[i] = (float)colors[i].R / 255.0f;
+                data[i] = colors[i].R / 255.0f;
             }
         }
 

@@ -62,21 +62,20 @@ namespace JetOut
         {
             // Texture names are relative to Content\Textures; a null name leaves that texture
             // unloaded.
-            string texturePath = BaseTexturePath;
 
             if( diffuseTextureName != null )
             {
-                diffuseTexture = BaseGame.Content.Load<Texture2D>( texturePath + diffuseTextureName);
+                diffuseTexture = BaseGame.Content.Load<Texture2D>( BaseTexturePath + diffuseTextureName);
             }
 
             if (normalTextureName != null)
             {
-                normalTexture = BaseGame.Content.Load<Texture2D>(texturePath + normalTextureName);
+                normalTexture = BaseGame.Content.Load<Texture2D>(BaseTexturePath + normalTextureName);
             }
 
             if (envTextureName != null)
             {
-                envTexture = BaseGame.Content.Load<TextureCube>(texturePath + envTextureName);
+                envTexture = BaseGame.Content.Load<TextureCube>(BaseTexturePath + envTextureName);
             }
         }
 

@@ -178,7 +178,7 @@ namespace JetOut
 
             Viewport viewport = BaseGame.Device.Viewport;
 
-            float aspectRatio = (float)viewport.Width / (float)viewport.Height;
+            float aspectRatio = (float)viewport.Width / viewport.Height;
             float fieldOfView = MathHelper.PiOver4;
 
             // Near plane at 1.0, so anything closer than one unit to the camera is clipped.

@@ -231,8 +231,8 @@ namespace JetOut
                         Vector3 pos = patch.GetVertex(aC, aR);
                         // Maps world x and z from -worldSize/2 to worldSize/2 into 0 to 1, so one
                         // texture spans the whole terrain.
-                        float tu = (float)(pos.X + worldSize * 0.5f) / worldSize;
-                        float tv = (float)(pos.Z + worldSize * 0.5f) / worldSize;
+                        float tu = (pos.X + worldSize * 0.5f) / worldSize;
+                        float tv = (pos.Z + worldSize * 0.5f) / worldSize;
                         vertices[r * numVertsPerSide + c].Position = pos;
                         vertices[r * numVertsPerSide + c].TextureCoord0 = new Vector2(tu, tv);
                     }
@@ -408,9 +408,9 @@ namespace JetOut
         /// Tests every triangle and keeps the nearest hit distance along the ray; null if nothing
         /// is hit.
         /// </summary>
-        public System.Nullable<float> Intersects(Ray ray)
+        public float? Intersects(Ray ray)
         {
-            System.Nullable<float> result = new System.Nullable<float>();
+            float? result = null;
 
             float closest = float.MaxValue;
             bool hit = false;
@@ -422,8 +422,8 @@ namespace JetOut
                     // upper left triangle
                     Vector3 upper_left = GetVertex(c, r);
                     Vector3 lower_left = GetVertex(c, (r + 1));
-                    Vector3 lower_right = GetVertex((c + 1), r);
-                    result = IntersectsTriangle(ray, upper_left, lower_left, lower_right);
+                    Vector3 upper_right = GetVertex((c + 1), r);
+                    result = IntersectsTriangle(ray, upper_left, lower_left, upper_right);
                     if (result != null)
                     {
                         if (result.Value < closest)
@@ -451,16 +451,16 @@ namespace JetOut
             }
 
             if (hit)
-                return new System.Nullable<float>(closest);
+                return closest;
 
 
-            return new System.Nullable<float>();
+            return null;
         }
 
 
-        public System.Nullable<float> IntersectsTriangle(Ray ray, Vector3 v1, Vector3 v2, Vector3 v3)
+        public float? IntersectsTriangle(Ray ray, Vector3 v1, Vector3 v2, Vector3 v3)
         {
-            System.Nullable<float> res = new System.Nullable<float>();
+            float? res = null;
 
             // The ray meets the triangle's plane first, then the hit point is checked to lie
             // inside the triangle.
@@ -475,7 +475,7 @@ namespace JetOut
                     return res;
             }
 
-            return new System.Nullable<float>();
+            return null;
         }
     }
 }

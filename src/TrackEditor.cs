@@ -163,12 +163,11 @@ public class TrackEditor : GameScreen
             Vector3 nearPoint = new Vector3(mouseX, mouseY, 0);
             Vector3 farPoint = new Vector3(mouseX, mouseY, 1);
 
-            Matrix world = Matrix.CreateTranslation(0, 0, 0);
+            Matrix world = Matrix.Identity;
 
             Vector3 nearPos, farPos, rayDir;
             Viewport vp = BaseGame.Device.Viewport;
             nearPos = vp.Unproject(nearPoint, projMatrix, viewMatrix, world);
-            vp = BaseGame.Device.Viewport;
             farPos = vp.Unproject(farPoint, projMatrix, viewMatrix, world);
             rayDir = farPos - nearPos;
             rayDir.Normalize();
@@ -248,7 +247,7 @@ public class TrackEditor : GameScreen
         /// <summary>
         /// About 0.2*pi radians per second of held key.
         /// </summary>
-        private const float camRotSpeed = 0.62831855f;
+        private const float camRotSpeed = MathHelper.Pi / 5;
 
         private EditorState state;
 
@@ -562,9 +561,7 @@ public class TrackEditor : GameScreen
             // Only horizontal mouse travel since RecordMouse drives rotate and scale.
             int xChange = mouseX - oldMouseX;
             
-            Matrix mat = Matrix.Identity;
-
-            mat = startMatrix;
+            Matrix mat = startMatrix;
 
             if (editMode == EditMode.MoveMode)
             {
@@ -892,9 +889,8 @@ public class TrackEditor : GameScreen
         // Update.
         BaseGame.Device.RenderState.DepthBufferEnable = true;
         Viewport vp = BaseGame.Device.Viewport;
-        float aspectRatio = (vp.Width) / ((float)(vp.Height));
-        // 45 degrees, which is pi/4 radians.
-        float fieldOfView = 45 * MathHelper.Pi / 180.0f;
+        float aspectRatio = (float)vp.Width / vp.Height;
+        float fieldOfView = MathHelper.PiOver4;
         Camera cam = state.Camera;
         state.projMatrix = Matrix.CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, 1.0f, GameSettings.Instance.ViewDistance);
         state.viewMatrix = Matrix.CreateLookAt(cam.Position, cam.Position + (cam.Direction * 2), cam.Up);
